@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using CoordLib;
+using ElneRel.CoordLib;
 
 
 namespace ZalsaRio

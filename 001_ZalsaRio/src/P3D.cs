@@ -1,5 +1,5 @@
 using System;
-using CoordLib;
+using ElneRel.CoordLib;
 
 namespace ZalsaRio
 {
