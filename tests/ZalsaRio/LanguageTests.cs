@@ -10,7 +10,7 @@ namespace Tests.ZalsaRio
 		{
 			LanguageManager.Instance.CurrentLanguage = LanguageManager.Language.de;
 			Assert.Equal("Forward", global::ZalsaRio.Languages.NavigationControl.forward);
-			Assert.Equal("Could not be read.", new LanguageReader(LanguageManager.Language.de, typeof(PelviNex.Languages.RegistryWorker)).GetString("could_not_be_read"));
+			Assert.Equal("Could not be read.", new LanguageReader(LanguageManager.Language.de, typeof(global::PelviNex.Languages.RegistryWorker)).GetString("could_not_be_read"));
 		}
 	}
 }
