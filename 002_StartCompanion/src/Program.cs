@@ -100,7 +100,7 @@ namespace StartCompanion
 			}
 			
 			//Ueberprüft die Umgebung
-			string directoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string directoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			// The executable's directory is used for the write test; the card root is used only if
 			// it cannot be determined.
 			if (directoryName == null)
