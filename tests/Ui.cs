@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -40,6 +41,41 @@ namespace Tests
 					return focused;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Sends a window message to the control as the system does, e.g. WM_LBUTTONDOWN.
+		/// </summary>
+		public static void Send(Control control, int message)
+		{
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { Message.Create(control.Handle, message, IntPtr.Zero, IntPtr.Zero) });
+		}
+
+		/// <summary>
+		/// Puts the controls on a form at the screen's top left, shows it and runs the steps.
+		/// </summary>
+		public static void Host(Action steps, params Control[] controls)
+		{
+			Form form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty, ClientSize = new Size(300, 300) };
+			form.Controls.AddRange(controls);
+			ShowDialog(form, () =>
+			{
+				steps();
+				form.Close();
+			});
+		}
+
+		/// <summary>
+		/// What the control shows on the screen, once it has painted.
+		/// </summary>
+		public static Bitmap Shot(Control control)
+		{
+			control.Refresh();
+			Application.DoEvents();
+			Bitmap shot = new Bitmap(control.Width, control.Height);
+			using (Graphics g = Graphics.FromImage(shot))
+				g.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, shot.Size);
+			return shot;
 		}
 
 		/// <summary>
