@@ -146,8 +146,7 @@ namespace Tests.ZalsaRio
 
 		private static double InkWidth(Bitmap shot, int top, int bottom)
 		{
-			List<Point> ink = Pixels(shot, c => Dark(c)).Where(p => p.Y >= top && p.Y < bottom).ToList();
-			return ink.Max(p => p.X) - ink.Min(p => p.X) + 1;
+			return Width(Pixels(shot, c => Dark(c)).Where(p => p.Y >= top && p.Y < bottom).ToList());
 		}
 
 		private static double InkWidth(string text, Font font)
@@ -172,7 +171,9 @@ namespace Tests.ZalsaRio
 				Bitmap shot = Ui.Shot(chart);
 				// Bars 36 pixels wide, 3 apart; 62 pixels high, so 33 fills 20 of them.
 				int[] filled = new[] { 3, 42, 81 }.Select(x => Pixels(shot, c => Same(c, Color.GreenYellow)).Count(p => p.X == x + 18)).ToArray();
-				Assert.Equal(new[] { 61, 20, 0 }, filled, new Tolerance(1));
+				int[] expected = { 61, 20, 0 };
+				for (int i = 0; i < expected.Length; i++)
+					Assert.Equal(expected[i], filled[i], 1.0);
 
 				chart.Enabled = false;
 				Assert.Empty(Pixels(Ui.Shot(chart), c => Same(c, Color.GreenYellow)));
@@ -183,26 +184,6 @@ namespace Tests.ZalsaRio
 				Assert.Equal(new[] { 0, 0, 0 }, values);
 				Assert.Empty(Pixels(Ui.Shot(chart), c => Same(c, Color.GreenYellow)));
 			}, chart);
-		}
-
-		private class Tolerance : IEqualityComparer<int>
-		{
-			private readonly int by;
-
-			public Tolerance(int by)
-			{
-				this.by = by;
-			}
-
-			public bool Equals(int a, int b)
-			{
-				return Math.Abs(a - b) <= by;
-			}
-
-			public int GetHashCode(int value)
-			{
-				return 0;
-			}
 		}
 
 		[Fact]

@@ -47,24 +47,14 @@ namespace Tests.ZalsaRio
 			y.rotateY(90);
 			V3D z = new V3D(1, 0, 0);
 			z.rotateZ(90);
-			Assert.Equal(new[] { 0.0, 0, 1, 0, 0, 1, 0, 1, 0 }, new[] { x.X, x.Y, x.Z, y.X, y.Y, y.Z, z.X, z.Y, z.Z }, new Near());
+			double[] expected = { 0, 0, 1, 0, 0, 1, 0, 1, 0 };
+			double[] rotated = { x.X, x.Y, x.Z, y.X, y.Y, y.Z, z.X, z.Y, z.Z };
+			for (int i = 0; i < expected.Length; i++)
+				Assert.Equal(expected[i], rotated[i], 1e-12);
 
 			// The cosine of the angle between the vectors.
 			Assert.Equal(0, new V3D(1, 0, 0).getAngle(new V3D(0, 2, 0)), 1e-12);
 			Assert.Equal(0.5, new V3D(1, 0, 0).getAngle(new V3D(1, 1.7320508075688772, 0)), 1e-12);
-		}
-
-		private class Near : System.Collections.Generic.IEqualityComparer<double>
-		{
-			public bool Equals(double a, double b)
-			{
-				return System.Math.Abs(a - b) < 1e-12;
-			}
-
-			public int GetHashCode(double value)
-			{
-				return 0;
-			}
 		}
 	}
 }
