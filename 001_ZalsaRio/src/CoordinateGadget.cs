@@ -47,7 +47,8 @@ namespace ZalsaRio
 		/// <summary>
 		/// Splits decimal degrees into degrees, whole minutes and seconds. Negative input is split
 		/// as its absolute value and only the degree keeps the sign, so -7.5 gives -7, 30, 0 rather
-		/// than -8 with positive minutes.
+		/// than -8 with positive minutes. Seconds that show as 60 at two decimals carry into the
+		/// minute, so 8.7 gives 8, 42, 0 rather than 8, 41, 60.
 		/// </summary>
 		public void convertToDegreeMinuteSecond (double dezimalDegree,ref double degree, ref double minute,ref double second)
 		{
@@ -57,6 +58,8 @@ namespace ZalsaRio
 				degree = System.Math.Floor (dezimalDegree);
 				minute = System.Math.Floor ((dezimalDegree - degree)*60);
 				second = ((dezimalDegree - degree)*60 - minute)*60;
+				if (System.Math.Round (second,2) >= 60) { second -= 60; minute += 1; }
+				if (minute >= 60) { minute -= 60; degree += 1; }
 				degree = degree * -1;
 			}
 			else
@@ -64,11 +67,14 @@ namespace ZalsaRio
 				degree = System.Math.Floor (dezimalDegree);
 				minute = System.Math.Floor ((dezimalDegree - degree)*60);
 				second = ((dezimalDegree - degree)*60 - minute)*60;
+				if (System.Math.Round (second,2) >= 60) { second -= 60; minute += 1; }
+				if (minute >= 60) { minute -= 60; degree += 1; }
 			}
 		}
 
 		/// <summary>
 		/// Same sign rule as above, but minutes keep their fraction: -7.75 gives -7 and 45.
+		/// Minutes that show as 60 at three decimals carry into the degree.
 		/// </summary>
 		public void convertToDezimalMinute (double dezimalDegree, ref double degree, ref double minute)
 		{
@@ -77,12 +83,14 @@ namespace ZalsaRio
 				dezimalDegree = dezimalDegree * -1;
 				degree = System.Math.Floor (dezimalDegree);
 				minute = (dezimalDegree - degree)*60;
+				if (System.Math.Round (minute,3) >= 60) { minute -= 60; degree += 1; }
 				degree = degree * -1;
 			}
 			else
 			{
 				degree = System.Math.Floor (dezimalDegree);
 				minute = (dezimalDegree - degree)*60;
+				if (System.Math.Round (minute,3) >= 60) { minute -= 60; degree += 1; }
 			}
 		}
 
@@ -212,20 +220,21 @@ namespace ZalsaRio
 					case DEGREE_MIN:
 						this.convertToDezimalMinute (xCoord,ref xD,ref xM);
 						this.convertToDezimalMinute (yCoord,ref yD,ref yM);
-						// Degrees come from Floor, so rounding them to 0 decimals only formats
-						// them; minutes keep three decimals.
-						this.coordLabel.Text = this.y+System.Convert.ToString (System.Math.Round (yD,0))+
+						// Degrees are whole, but below one degree the negative zero shows no
+						// sign, so the sign comes from the coordinate; minutes keep three decimals.
+						this.coordLabel.Text = this.y+(yCoord < 0 ? "-" : "")+System.Convert.ToString (System.Math.Abs (yD))+
 							"°"+System.Convert.ToString (System.Math.Round (yM,3))+"'; "+
-							this.x+System.Convert.ToString (System.Math.Round (xD,0))+
+							this.x+(xCoord < 0 ? "-" : "")+System.Convert.ToString (System.Math.Abs (xD))+
 							"°"+System.Convert.ToString (Math.Round (xM,3))+"'"+alt;
 						break;
 					case DEGREE_MIN_SEC:
 						this.convertToDegreeMinuteSecond (xCoord, ref xD,ref xM,ref xS);
 						this.convertToDegreeMinuteSecond (yCoord, ref yD, ref yM, ref yS);
-						// Minutes are already whole here; seconds are rounded to two decimals.
-						this.coordLabel.Text = this.y+ System.Convert.ToString (System.Math.Round (yD,0))+
+						// Minutes are already whole here; seconds are rounded to two decimals. The
+						// sign comes from the coordinate, as above.
+						this.coordLabel.Text = this.y+(yCoord < 0 ? "-" : "")+System.Convert.ToString (System.Math.Abs (yD))+
 							"°"+System.Convert.ToString (System.Math.Round (yM,0))+"'"+System.Convert.ToString (System.Math.Round (yS,2))+
-							"''; "+this.x+System.Convert.ToString (System.Math.Round (xD,0))+"°"+
+							"''; "+this.x+(xCoord < 0 ? "-" : "")+System.Convert.ToString (System.Math.Abs (xD))+"°"+
 							System.Convert.ToString (System.Math.Round (xM,0))+"'"+
 							System.Convert.ToString (System.Math.Round (xS,2))+"''"+alt;
 						break;

@@ -329,9 +329,11 @@ namespace ZalsaRio
 							// shown to three decimals.
 							convertToDezimalMinute(poi_newcs.X, out degreelong, out minutelong);
 							convertToDezimalMinute(poi_newcs.Y, out degreelat, out minutelat);
-							degreeboxLong.Text = System.Convert.ToString(Math.Round(degreelong, 0));
+							// Below one degree the negative zero shows no sign, so the sign comes from
+							// the point.
+							degreeboxLong.Text = (poi_newcs.X < 0 ? "-" : "") + System.Convert.ToString(Math.Abs(degreelong));
 							minutesBoxLong.Text = System.Convert.ToString(Math.Round(minutelong, 3));
-							degreeboxLat.Text = System.Convert.ToString(Math.Round(degreelat, 0));
+							degreeboxLat.Text = (poi_newcs.Y < 0 ? "-" : "") + System.Convert.ToString(Math.Abs(degreelat));
 							minutesboxLat.Text = System.Convert.ToString(Math.Round(minutelat, 3));
 							break;
 						}
@@ -342,10 +344,10 @@ namespace ZalsaRio
 							// Seconds are shown to two decimals.
 							convertToDegreeMinuteSecond(poi_newcs.X, out degreelong, out minutelong, out secondslong);
 							convertToDegreeMinuteSecond(poi_newcs.Y, out degreelat, out minutelat, out secondslat);
-							degreeboxLong.Text = System.Convert.ToString(Math.Round(degreelong, 0));
+							degreeboxLong.Text = (poi_newcs.X < 0 ? "-" : "") + System.Convert.ToString(Math.Abs(degreelong));
 							minutesBoxLong.Text = System.Convert.ToString(Math.Round(minutelong, 0));
 							secBoxLong.Text = System.Convert.ToString(Math.Round(secondslong, 2));
-							degreeboxLat.Text = System.Convert.ToString(Math.Round(degreelat, 0));
+							degreeboxLat.Text = (poi_newcs.Y < 0 ? "-" : "") + System.Convert.ToString(Math.Abs(degreelat));
 							minutesboxLat.Text = System.Convert.ToString(Math.Round(minutelat, 0));
 							secBoxLat.Text = System.Convert.ToString(Math.Round(secondslat, 2));
 							break;
@@ -386,10 +388,10 @@ namespace ZalsaRio
 					latitudeValue.Text = poi_newcs.Y.ToString();
 					this.zonelabel.Visible = true;
 					this.zoneUpDown.Visible = true;
-					// PointZone takes the up-down value here, not the ViewZone that was checked
-					// and used for the conversion above.
-					ViewZone = Convert.ToInt32(this.zoneUpDown.Value);
+					// The up-down shows the zone that was checked and used for the conversion
+					// above.
 					PointZone = ViewZone;
+					this.zoneUpDown.Value = ViewZone;
 					break;
 				
 				case CoordSys.kLuRef:
@@ -558,13 +560,16 @@ namespace ZalsaRio
 		private void convertToDegreeMinuteSecond(double dezimalDegree, out double degree, out double minute, out double second)
 		{
 			// Only the degrees carry the sign. Minutes and seconds come from the absolute value
-			// and are never negative, so -7.5125 gives -7, 30 and 45.
+			// and are never negative, so -7.5125 gives -7, 30 and 45. Seconds that show as 60 at
+			// two decimals carry into the minute.
 			if (dezimalDegree < 0)
 			{
 				dezimalDegree = dezimalDegree * -1;
 				degree = Math.Floor(dezimalDegree);
 				minute = Math.Floor((dezimalDegree - degree)*60);
 				second = ( (dezimalDegree - degree) * 60 - minute ) * 60;
+				if (Math.Round(second, 2) >= 60) { second -= 60; minute += 1; }
+				if (minute >= 60) { minute -= 60; degree += 1; }
 				degree = degree * -1;
 			}
 			else
@@ -572,6 +577,8 @@ namespace ZalsaRio
 				degree = Math.Floor(dezimalDegree);
 				minute = Math.Floor((dezimalDegree - degree)*60);
 				second = ( (dezimalDegree - degree) * 60 - minute ) * 60;
+				if (Math.Round(second, 2) >= 60) { second -= 60; minute += 1; }
+				if (minute >= 60) { minute -= 60; degree += 1; }
 			}
 		}
 
@@ -585,18 +592,20 @@ namespace ZalsaRio
 		private void convertToDezimalMinute(double dezimalDegree, out double degree, out double minute)
 		{
 			// As in convertToDegreeMinuteSecond, only the degrees keep the sign: -7.5125 gives -7
-			// and 30.75.
+			// and 30.75. Minutes that show as 60 at three decimals carry into the degree.
 			if (dezimalDegree < 0)
 			{
 				dezimalDegree = dezimalDegree * -1;
 				degree = Math.Floor(dezimalDegree);
 				minute = ((dezimalDegree - degree)*60);
+				if (Math.Round(minute, 3) >= 60) { minute -= 60; degree += 1; }
 				degree = degree * -1;
 			}
 			else
 			{
 				degree = Math.Floor(dezimalDegree);
 				minute = ((dezimalDegree - degree)*60);
+				if (Math.Round(minute, 3) >= 60) { minute -= 60; degree += 1; }
 			}
 		}
 
@@ -680,7 +689,7 @@ namespace ZalsaRio
 		{
 			ColorDialog colorDialog = new ColorDialog();
 			colorDialog.AllowFullOpen = false;
-			colorDialog.Color = colorButton.ForeColor;
+			colorDialog.Color = colorButton.BackColor;
 
 			DialogResult result = colorDialog.ShowDialog();
 
@@ -713,8 +722,9 @@ namespace ZalsaRio
 			{
 				if (this.coordSysComboBox.SelectedIndex == 0)		// geografische Koordinaten
 				{
+					// parse has already shown the wrong-format message.
 					if (!this.parse())
-						throw(new Exception("wrongformat"));
+						return;
 				}
 				else
 				{
@@ -792,9 +802,10 @@ namespace ZalsaRio
 							minutelong = (double)Convert.ToDouble(stringMinutelong);
 							minutelat =	(double)Convert.ToDouble(stringMinutelat);
 				
-							// For example, 7 degrees and 30.75 minutes give 7.5125.
-							poi.X = degreelong + (minutelong/60);
-							poi.Y = degreelat + (minutelat/60);
+							// For example, 7 degrees and 30.75 minutes give 7.5125, and -7 give
+							// -7.5125. The sign is read from the text, as "-0" parses as zero.
+							poi.X = degreelong + (minutelong/60) * (stringDegreelong.Trim().StartsWith("-") ? -1 : 1);
+							poi.Y = degreelat + (minutelat/60) * (stringDegreelat.Trim().StartsWith("-") ? -1 : 1);
 
 							break;
 
@@ -823,9 +834,10 @@ namespace ZalsaRio
 							secondsLong = (double)Convert.ToDouble(stringSecLong);
 							secondsLat = (double)Convert.ToDouble(stringSecLat);
 
-							// For example, 7, 30 and 45 give 7 + 0.5 + 0.0125 = 7.5125.
-							poi.X = degreeLong + ((minuteLong/60)+(secondsLong/60/60));
-							poi.Y = degreeLat + ((minuteLat/60)+(secondsLat/60/60));
+							// For example, 7, 30 and 45 give 7 + 0.5 + 0.0125 = 7.5125, and -7 give
+							// -7.5125, with the sign read from the text as above.
+							poi.X = degreeLong + ((minuteLong/60)+(secondsLong/60/60)) * (stringDegreeLong.Trim().StartsWith("-") ? -1 : 1);
+							poi.Y = degreeLat + ((minuteLat/60)+(secondsLat/60/60)) * (stringDegreeLat.Trim().StartsWith("-") ? -1 : 1);
 
 							break;
 					}

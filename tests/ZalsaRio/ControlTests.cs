@@ -83,6 +83,12 @@ namespace Tests.ZalsaRio
 				Assert.NotEqual(gridSize, gadget.Size);
 				Assert.Equal(gadget.Size, gadget.Controls[0].Size);
 
+				// West of Greenwich by less than a degree keeps its sign.
+				gadget.setCoordiantes("", -0.5, 48.25, "");
+				Assert.Equal("W: 48°15'0''; L: -0°30'0''", Shown(gadget));
+				gadget.GeoUiFormat = 1;
+				Assert.Equal("W: 48°15'; L: -0°30'", Shown(gadget));
+
 				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 				CoordinateGadget german = new CoordinateGadget();
 				german.setCoordiantes("GK", 3500076.5, 5317987.25, "");

@@ -43,12 +43,28 @@ namespace Tests.ZalsaRio
 		}
 
 		[Fact]
+		public void OpeningInGaussKruegerZone3KeepsThatZone()
+		{
+			EditPOIDialog dialog = new EditPOIDialog();
+			dialog.Poi = new CoordPoint(9.0, 48.0);
+			dialog.PointCS = CoordSys.kGeographical;
+			dialog.ViewCS = CoordSys.kGK;
+			dialog.ViewZone = 3;
+			dialog.init();
+
+			Assert.Equal(3500076.377, Convert.ToDouble(Ui.Find<TextBox>(dialog, "longitudeValue").Text), 1e-2);
+			Assert.Equal(3, dialog.PointZone);
+			Assert.Equal(3, dialog.ViewZone);
+			Assert.Equal(3, Ui.Find<NumericUpDown>(dialog, "zoneUpDown").Value);
+		}
+
+		[Fact]
 		public void OkWithDegreesMinutesSecondsGivesTheGeographicPoint()
 		{
 			EditPOIDialog dialog = Open(CoordSys.kGeographical, 2, 9.0, 48.0);
 			List<string> messages = Ui.ShowDialog(dialog, () =>
 			{
-				Ui.Find<TextBox>(dialog, "degreeboxLong").Text = "9";
+				Ui.Find<TextBox>(dialog, "degreeboxLong").Text = "-9";
 				Ui.Find<TextBox>(dialog, "minutesBoxLong").Text = "30";
 				Ui.Find<TextBox>(dialog, "secBoxLong").Text = "36";
 				Ui.Find<TextBox>(dialog, "degreeboxLat").Text = "48";
@@ -59,8 +75,20 @@ namespace Tests.ZalsaRio
 
 			Assert.Empty(messages);
 			Assert.Equal(DialogResult.OK, dialog.DialogResult);
-			Assert.Equal(9.51, dialog.Poi.X, 1e-9);
+			Assert.Equal(-9.51, dialog.Poi.X, 1e-9);
 			Assert.Equal(48.255, dialog.Poi.Y, 1e-9);
+		}
+
+		[Fact]
+		public void OkOnASouthWesternPointInDegreesMinutesKeepsIt()
+		{
+			EditPOIDialog dialog = Open(CoordSys.kGeographical, 1, -7.5125, -0.25);
+			List<string> messages = Ui.ShowDialog(dialog, () => Ui.Find<Button>(dialog, "okButton").PerformClick());
+
+			Assert.Empty(messages);
+			Assert.Equal(DialogResult.OK, dialog.DialogResult);
+			Assert.Equal(-7.5125, dialog.Poi.X, 1e-9);
+			Assert.Equal(-0.25, dialog.Poi.Y, 1e-9);
 		}
 
 		[Fact]
