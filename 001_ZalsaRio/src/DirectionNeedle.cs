@@ -26,6 +26,12 @@ namespace ZalsaRio
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                brush.Dispose();
+                pen.Dispose();
+                circleBrush.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -37,6 +37,8 @@ namespace ZalsaRio
 				{
 					components.Dispose();
 				}
+				pen.Dispose();
+				brush.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -98,6 +100,7 @@ namespace ZalsaRio
 				imgAttr.SetColorKey(Color.Black, Color.Black);
 
 				pG.DrawImage(this.image, new Rectangle(imageX, imageY, image.Width, image.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imgAttr);
+				imgAttr.Dispose();
 			}
 
 			if (this.caption != null)
@@ -107,7 +110,8 @@ namespace ZalsaRio
 				float stringX = (this.Width - size.Width) /2;
 				float stringY = (float)this.Height/2 - size.Height/2;
 
-				pG.DrawString(this.caption, this.Font, new SolidBrush(this.ForeColor), stringX, stringY);
+				using (SolidBrush captionBrush = new SolidBrush(this.ForeColor))
+					pG.DrawString(this.caption, this.Font, captionBrush, stringX, stringY);
 			}
 		}
 

@@ -135,6 +135,7 @@ namespace ZalsaRio
 			set
 			{
 				background_transparent = value;
+				imageAttrImage = null;
 				Invalidate();
 			}
 		}
@@ -245,6 +246,8 @@ namespace ZalsaRio
 			// control has a Parent.
 			Brush b = new SolidBrush(this.Parent.BackColor);
 			g.FillRectangle(b, this.ClientRectangle);
+			b.Dispose();
+			Brush textBrush = new SolidBrush(this.ForeColor);
 			if (image != null)
 			{
 				int x = (Width-image.Width)/2;
@@ -258,11 +261,14 @@ namespace ZalsaRio
 					r = new Rectangle(0,0,s.Width,s.Height);
 				else
 					r = new Rectangle(1,1,s.Width,s.Height);
-				// The attributes are built only once. The colour key comes from the image shown at
-				// the first paint that has an image.
-				if (imageAttr == null)
+				// The attributes are built again whenever another image is shown, or
+				// Background_transparent has changed, so the colour key is the shown image's.
+				if (imageAttr == null || imageAttrImage != image)
 				{
+					if (imageAttr != null)
+						imageAttr.Dispose();
 					imageAttr = new ImageAttributes();
+					imageAttrImage = image;
 					if (background_transparent)
 						imageAttr.SetColorKey(BackgroundImageColor(image), BackgroundImageColor(image));
 				}
@@ -273,7 +279,7 @@ namespace ZalsaRio
 					Rectangle rect = this.ClientRectangle;
 					rect.Width-=1;
 					rect.Height-=1;
-					g.DrawRectangle(new Pen(Color.Black), rect);
+					g.DrawRectangle(Pens.Black, rect);
 				}
 				
 				if (this.drawText)
@@ -315,17 +321,17 @@ namespace ZalsaRio
 								// The second line sits flush with the bottom edge. The first line
 								// is stacked above it with a 1-pixel gap.
 								float y1 = 	Height - s1.Height - s2.Height - 1;
-								g.DrawString(l, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(l, this.Font, textBrush, x1,y1);
 								x1 = (Width-s2.Width) / 2;
 								y1 = Height - s2.Height;
-								g.DrawString(rest, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(rest, this.Font, textBrush, x1,y1);
 							}
 						}
 						else
 						{
 							float x1 = (Width-size.Width) / 2;
 							float y1 = 	Height - size.Height;
-							g.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+							g.DrawString(Text, this.Font, textBrush, x1,y1);
 						}
 					}
 					else if (this.textAlignment == TextAlignment.CENTER)
@@ -355,10 +361,10 @@ namespace ZalsaRio
 								// The two lines meet around (Height-4)/2, one above it and one
 								// below.
 								float y1 = 	(Height-4)/2f - s1.Height;
-								g.DrawString(l, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(l, this.Font, textBrush, x1,y1);
 								x1 = (Width-s2.Width) / 2;
 								y1 = (Height-4)/2f + 1;
-								g.DrawString(rest, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(rest, this.Font, textBrush, x1,y1);
 							}
 						}
 						else
@@ -366,7 +372,7 @@ namespace ZalsaRio
 							float x1 = (Width-size.Width) / 2;
 							// A single line is centred vertically and raised by one pixel.
 							float y1 = Height/2f - size.Height/2 - 1;
-							g.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+							g.DrawString(Text, this.Font, textBrush, x1,y1);
 						}
 					}
 					else if (this.textAlignment == TextAlignment.TOP)
@@ -394,17 +400,17 @@ namespace ZalsaRio
 								SizeF s2 = g.MeasureString(rest, this.Font);
 								float x1 = (Width-s1.Width) / 2;
 								float y1 = 	0;
-								g.DrawString(l, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(l, this.Font, textBrush, x1,y1);
 								x1 = (Width-s2.Width) / 2;
 								y1 = s1.Height + 1;
-								g.DrawString(rest, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(rest, this.Font, textBrush, x1,y1);
 							}
 						}
 						else
 						{
 							float x1 = (Width-size.Width) / 2;
 							float y1 = 0;
-							g.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+							g.DrawString(Text, this.Font, textBrush, x1,y1);
 						}
 					}
 					else if (this.textAlignment == TextAlignment.CENTER_LEFT)
@@ -433,17 +439,17 @@ namespace ZalsaRio
 								// Left-aligned lines start at x=0 with no margin.
 								float x1 = 	0;
 								float y1 = 	Height/2f - s1.Height;
-								g.DrawString(l, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(l, this.Font, textBrush, x1,y1);
 								x1 = 0;
 								y1 = Height/2f + 1;
-								g.DrawString(rest, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(rest, this.Font, textBrush, x1,y1);
 							}
 						}
 						else
 						{
 							float x1 = 0;
 							float y1 = Height/2f - size.Height/2;
-							g.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+							g.DrawString(Text, this.Font, textBrush, x1,y1);
 						}
 					}
 					else if (this.textAlignment == TextAlignment.CENTER_RIGHT)
@@ -472,17 +478,17 @@ namespace ZalsaRio
 								// Right-aligned lines end flush at the right edge.
 								float x1 = 	Width-s1.Width;
 								float y1 = 	Height/2f - s1.Height;
-								g.DrawString(l, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(l, this.Font, textBrush, x1,y1);
 								x1 = Width-s2.Width;
 								y1 = Height/2f + 1;
-								g.DrawString(rest, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+								g.DrawString(rest, this.Font, textBrush, x1,y1);
 							}
 						}
 						else
 						{
 							float x1 = Width-size.Width;
 							float y1 = Height/2f - size.Height/2;
-							g.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), x1,y1);
+							g.DrawString(Text, this.Font, textBrush, x1,y1);
 						}
 					}
 				}
@@ -493,7 +499,8 @@ namespace ZalsaRio
 			// With no image, the caption is drawn in black at mid height straight onto the screen,
 			// whatever DrawText is set to.
 			if(image == null)
-				e.Graphics.DrawString(Text, this.Font, new SolidBrush(Color.Black), 0, Height/2);
+				e.Graphics.DrawString(Text, this.Font, Brushes.Black, 0, Height/2);
+			textBrush.Dispose();
 			g.Dispose();
 			base.OnPaint (e);
 		}
@@ -512,12 +519,14 @@ namespace ZalsaRio
 			// setToggled does.
 			bPushed = true;
 			Invalidate();
+			base.OnMouseDown(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			bPushed = false;
 			Invalidate();
+			base.OnMouseUp(e);
 		}
 
 		protected override void OnResize(EventArgs e)
@@ -539,8 +548,8 @@ namespace ZalsaRio
 		/// </summary>
 		private Color BackgroundImageColor(Image img)
 		{
-			Bitmap map = new Bitmap(img);
-			return map.GetPixel(0,0);
+			using (Bitmap map = new Bitmap(img))
+				return map.GetPixel(0,0);
 		}
 
 		public bool isToggled()
@@ -576,6 +585,10 @@ namespace ZalsaRio
 			{
 				components.Dispose();
 			}
+			if (disposing && m_bmpOffscreen != null)
+				m_bmpOffscreen.Dispose();
+			if (disposing && imageAttr != null)
+				imageAttr.Dispose();
 			base.Dispose( disposing );
 		}
 
@@ -612,6 +625,7 @@ namespace ZalsaRio
 
 		
 			private   ImageAttributes imageAttr = null;
+			private   System.Drawing.Image imageAttrImage = null;
 
 			/// <summary>
 			/// Erforderliche Designervariable.

@@ -35,6 +35,7 @@ namespace ZalsaRio
 				{
 					components.Dispose();
 				}
+				this.pen.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -60,7 +61,8 @@ namespace ZalsaRio
 			// The background is filled over the whole client area after base painting, then the
 			// border is drawn on top.
 			this.rect =new Rectangle (0,0,this.Width,this.Height);
-			g.FillRectangle (new SolidBrush (this.BackColor),this.rect);
+			using (SolidBrush backBrush = new SolidBrush (this.BackColor))
+				g.FillRectangle (backBrush,this.rect);
 			if (this.mode == Bordermode.RECTANGLE)
 			{
 				// Width and height are reduced by one because DrawRectangle covers width+1 by

@@ -62,6 +62,8 @@ namespace ZalsaRio
 				{
 					components.Dispose();
 				}
+				if (m_bmpOffscreen != null)
+					m_bmpOffscreen.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -205,20 +207,23 @@ namespace ZalsaRio
 			}
 			else
 			{
+				SolidBrush brush = new SolidBrush(this.ForeColor);
 				if(Border)
-					screenGraphics.DrawRectangle(new Pen(this.ForeColor),0,0,Width-1,Height-1);
+					using (Pen pen = new Pen(this.ForeColor))
+						screenGraphics.DrawRectangle(pen,0,0,Width-1,Height-1);
 
 				if(showDescription)
 				{
 					// The measured label size stays in fontSize, which calculateScaleFactor reads
 					// to reserve room for two label lines.
 					fontSize = screenGraphics.MeasureString(forward,Font);
-					screenGraphics.DrawString(forward,Font, new SolidBrush(this.ForeColor),Width/2-fontSize.Width/2, 0);
-					screenGraphics.DrawString(backward,Font, new SolidBrush(this.ForeColor),Width/2-fontSize.Width/2, Height-fontSize.Height);
+					screenGraphics.DrawString(forward,Font, brush,Width/2-fontSize.Width/2, 0);
+					screenGraphics.DrawString(backward,Font, brush,Width/2-screenGraphics.MeasureString(backward,Font).Width/2, Height-fontSize.Height);
 				}
 				Point[] drawingPoints = rotateBy(this.rotationAngle);
 
-				screenGraphics.FillPolygon(new SolidBrush(this.ForeColor), drawingPoints);
+				screenGraphics.FillPolygon(brush, drawingPoints);
+				brush.Dispose();
 			}
 			Graphics g = pe.Graphics;
 			if(g != null)
@@ -231,6 +236,12 @@ namespace ZalsaRio
 		
 		protected override void OnResize(EventArgs e)
 		{
+			// The offscreen bitmap keeps the old size, so the next paint makes a new one.
+			if (m_bmpOffscreen != null)
+			{
+				m_bmpOffscreen.Dispose();
+				m_bmpOffscreen = null;
+			}
 			// The scale must be recomputed before the repaint, which uses it.
 			this.scaleFactor = this.calculateScaleFactor();
 			Invalidate();

@@ -109,6 +109,13 @@ namespace ZalsaRio
 		{
 			if( disposing && components != null )
 				components.Dispose();
+			if( disposing )
+			{
+				this.brush.Dispose();
+				this.barBackgroundBrush.Dispose();
+				this.borderPen.Dispose();
+				this.disableBrush.Dispose();
+			}
 			base.Dispose( disposing );
 		}
 
@@ -145,6 +152,7 @@ namespace ZalsaRio
 			set
 			{
 				this.filledBarColor = value;
+				this.brush.Dispose();
 				this.brush = new System.Drawing.SolidBrush (this.filledBarColor);
 				this.Invalidate ();
 			}
@@ -172,6 +180,7 @@ namespace ZalsaRio
 			set 
 			{
 				this.barBackgroundColor = value;
+				this.barBackgroundBrush.Dispose();
 				this.barBackgroundBrush = new System.Drawing.SolidBrush (this.barBackgroundColor);
 				this.Invalidate ();
 			}

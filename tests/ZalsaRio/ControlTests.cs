@@ -147,6 +147,13 @@ namespace Tests.ZalsaRio
 
 				arrow.setRotationAngle(0);
 				Assert.False(Same(Color.Red, Ui.Shot(arrow).GetPixel(10, 10)));
+
+				// Grown after its first paint, it draws the arrow in the middle of its new size.
+				arrow.Size = new Size(200, 280);
+				middle = new Point(arrow.Width / 2, arrow.Height / 2);
+				List<Point> grown = Pixels(Ui.Shot(arrow), c => Dark(c)).Where(p => p.Y >= band && p.Y < arrow.Height - band).ToList();
+				Assert.Equal(middle.X, grown.Average(p => p.X), 2.0);
+				Assert.True(tip(Ui.Shot(arrow)).Y < middle.Y - 40);
 			}, arrow);
 		}
 
