@@ -102,9 +102,9 @@ namespace PelviNex
         {
             get
             {
-                // Parses as decimal, so "10" gives 10 rather than 16, and "1A" or empty text
-                // throws FormatException.
-                return int.Parse(Text);
+                // Parses as hexadecimal, so "10" gives 16 and "1A" gives 26; empty text throws
+                // FormatException.
+                return int.Parse(Text, System.Globalization.NumberStyles.HexNumber);
             }
         }
         [DefaultValue(0f)]
@@ -112,7 +112,7 @@ namespace PelviNex
         {
             get
             {
-                return decimal.Parse(Text);
+                return long.Parse(Text, System.Globalization.NumberStyles.HexNumber);
             }
         }
         public bool AllowSpace

@@ -179,6 +179,7 @@ namespace PelviNex
             if (regKey != null)
             {
                 object regKeyValue = regKey.GetValue(value);
+                regKey.Close();
 
                 if (regKeyValue != null)
                 {
@@ -200,6 +201,7 @@ namespace PelviNex
             if (regKeyElneRelLicense != null)
             {
                 regKeyElneRelLicense.SetValue(value, data);
+                regKeyElneRelLicense.Close();
             }
         }
 

@@ -54,11 +54,15 @@ namespace Tests.PelviNex
 			HexTextBox box = new HexTextBox();
 			form.Controls.Add(box);
 			string plain = null, withSpace = null;
+			int value = 0;
+			decimal decimalValue = 0;
 			Ui.ShowDialog(form, () =>
 			{
 				box.Focus();
 				Ui.Type(form, "1g A;f");
 				plain = box.Text;
+				value = box.IntValue;
+				decimalValue = box.DecimalValue;
 				box.Text = "";
 				box.AllowSpace = true;
 				Ui.Type(form, "1g A;f");
@@ -66,6 +70,8 @@ namespace Tests.PelviNex
 				form.Close();
 			});
 			Assert.Equal("1Af", plain);
+			Assert.Equal(0x1AF, value);
+			Assert.Equal(0x1AF, decimalValue);
 			Assert.Equal("1 Af", withSpace);
 		}
 	}
