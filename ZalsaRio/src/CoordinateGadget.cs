@@ -96,11 +96,11 @@ namespace ZalsaRio
 
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) 
 		{
-			this.builtString ();
+			this.buildString ();
 			base.OnPaint (e);
 		}
 
-		private void builtString()
+		private void buildString()
 		{
 			// Rounding to five decimals happens first, so grid values and DEGREE_GROUP output show
 			// at most five decimals.

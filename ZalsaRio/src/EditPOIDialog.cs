@@ -493,10 +493,8 @@ namespace ZalsaRio
 		/// Layout 1 shows one text box per axis, 2 adds degree and minute boxes, and 3 also shows
 		/// seconds.
 		/// </summary>
-		private void geographicalView(int x)
+		private void geographicalView(int layout)
 		{
-			int layout = x;
-			
 			switch ( layout )
 			{
 				case 1:
@@ -744,10 +742,9 @@ namespace ZalsaRio
 					}
 				}
 
-				CoordPoint poinew;
 				// This conversion takes no zone argument. If the result is not Valid, poi keeps
 				// the entered values in the view's system and the dialog still closes with OK.
-				poinew = coordmanager.convert(new CoordPoint(poi.X, poi.Y), viewCS, CoordSys.kGeographical);
+				CoordPoint poinew = coordmanager.convert(new CoordPoint(poi.X, poi.Y), viewCS, CoordSys.kGeographical);
 				if (poinew.Valid)
 				{
 					poi.X = poinew.X;
@@ -770,8 +767,7 @@ namespace ZalsaRio
 		{
 				try
 				{
-					int format = this.DisplayFormat;
-					switch (format)
+					switch (this.DisplayFormat)
 					{
 						case 0:	// degree
 							string stringLongitude, stringLatitude;
@@ -779,8 +775,8 @@ namespace ZalsaRio
 							stringLatitude = this.latitudeValue.Text;
 							stringLongitude = CheckFormat(stringLongitude);
 							stringLatitude = CheckFormat(stringLatitude);
-							poi.X = (double)Convert.ToDouble(stringLongitude);
-							poi.Y = (double)Convert.ToDouble(stringLatitude);
+							poi.X = Convert.ToDouble(stringLongitude);
+							poi.Y = Convert.ToDouble(stringLatitude);
 							break;
 
 						case 1:	// degreeminute
@@ -797,10 +793,10 @@ namespace ZalsaRio
 							stringMinutelong = CheckFormat(stringMinutelong);
 							stringMinutelat = CheckFormat(stringMinutelat);
 
-							degreelong = (double)Convert.ToDouble(stringDegreelong);
-							degreelat =	(double)Convert.ToDouble(stringDegreelat);
-							minutelong = (double)Convert.ToDouble(stringMinutelong);
-							minutelat =	(double)Convert.ToDouble(stringMinutelat);
+							degreelong = Convert.ToDouble(stringDegreelong);
+							degreelat =	Convert.ToDouble(stringDegreelat);
+							minutelong = Convert.ToDouble(stringMinutelong);
+							minutelat =	Convert.ToDouble(stringMinutelat);
 				
 							// For example, 7 degrees and 30.75 minutes give 7.5125, and -7 give
 							// -7.5125. The sign is read from the text, as "-0" parses as zero.
@@ -827,12 +823,12 @@ namespace ZalsaRio
 							stringSecLong = CheckFormat(stringSecLong);
 							stringSecLat = CheckFormat(stringSecLat);
 
-							degreeLong = (double)Convert.ToDouble(stringDegreeLong);
-							degreeLat = (double)Convert.ToDouble(stringDegreeLat);
-							minuteLong = (double)Convert.ToDouble(stringMinuteLong);
-							minuteLat = (double)Convert.ToDouble(stringMinuteLat);
-							secondsLong = (double)Convert.ToDouble(stringSecLong);
-							secondsLat = (double)Convert.ToDouble(stringSecLat);
+							degreeLong = Convert.ToDouble(stringDegreeLong);
+							degreeLat = Convert.ToDouble(stringDegreeLat);
+							minuteLong = Convert.ToDouble(stringMinuteLong);
+							minuteLat = Convert.ToDouble(stringMinuteLat);
+							secondsLong = Convert.ToDouble(stringSecLong);
+							secondsLat = Convert.ToDouble(stringSecLat);
 
 							// For example, 7, 30 and 45 give 7 + 0.5 + 0.0125 = 7.5125, and -7 give
 							// -7.5125, with the sign read from the text as above.
@@ -862,13 +858,11 @@ namespace ZalsaRio
 		/// <returns></returns>
 		private string CheckFormat(string text)
 		{
-			string zusatz;
+			string language = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
 
-            zusatz = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-
-			if ((zusatz.Equals("en")) == true)	// English
+			if (language.Equals("en"))	// English
 				text = text.Replace(',', '.');
-			else if ((zusatz.Equals("de")) == true) // German
+			else if (language.Equals("de")) // German
 				text = text.Replace('.', ',');
 			return text;
 		}

@@ -93,8 +93,6 @@ namespace ZalsaRio
 				int imageX = (this.Width - this.image.Width)/2;
 				int imageY = (this.Height-this.image.Height)/2;
 
-				Size imageSize = this.Size;
-
 				ImageAttributes imgAttr = new ImageAttributes();
 				// Pure black pixels are treated as transparent and left undrawn.
 				imgAttr.SetColorKey(Color.Black, Color.Black);

@@ -250,9 +250,6 @@ namespace ZalsaRio
 			Brush textBrush = new SolidBrush(this.ForeColor);
 			if (image != null)
 			{
-				int x = (Width-image.Width)/2;
-				int y = (Height-image.Height)/2;
-
 				Size s = this.Size;
 				Rectangle r;
 				// While pressed, the image is drawn one pixel down and to the right. The target is

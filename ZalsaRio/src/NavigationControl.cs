@@ -271,7 +271,7 @@ namespace ZalsaRio
 		private Point[] rotateBy (float degree)
 		{
 			Point p = new Point();
-			Point[] drawingPoints = new Point[7];
+			Point[] drawingPoints = new Point[this.points.Length];
 
 			double rad = this.convert2Radian(degree);
 
@@ -312,16 +312,15 @@ namespace ZalsaRio
 			if(showDescription)
 				textHeight = (int)(this.fontSize.Height*2+0.5);
 			size.Height = size.Height - textHeight;
-			size.Width = size.Width;
 
 			float scaleFactor = 1;
 			if (size.Height <= size.Width)
 			{
-				scaleFactor = ((float) size.Height)/((float) height);
+				scaleFactor = ((float) size.Height)/height;
 			}
 			else
 			{
-				scaleFactor = ((float) size.Width)/((float) height);
+				scaleFactor = ((float) size.Width)/height;
 			}
 			return scaleFactor;
 		}

@@ -24,7 +24,7 @@ namespace ZalsaRio
 		{
 			// Compares X and Y exactly, with no tolerance, so values differing only by rounding
 			// are unequal.
-			return p1.Equals ((object)p2);
+			return p1.Equals (p2);
 		}
 
 		public Point getPoint ()
@@ -44,7 +44,7 @@ namespace ZalsaRio
 
 		public static bool operator!= (P2D p1, P2D p2)
 		{
-			return (!p1.Equals ((object)p2));
+			return (!p1.Equals (p2));
 		}
 
 		public static P2D operator+ (P2D p1, P2D p2)

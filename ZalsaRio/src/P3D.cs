@@ -31,13 +31,13 @@ namespace ZalsaRio
 
 		public static bool operator== (P3D p1,P3D p2)
 		{
-			return p1.Equals ((object)p2);
+			return p1.Equals (p2);
 			
 		}
 
 		public static bool operator!= (P3D p1, P3D p2)
 		{
-			return (!p1.Equals ((object)p2));
+			return (!p1.Equals (p2));
 		}
 		public static V3D operator- (P3D p1,P3D p2)
 		{
