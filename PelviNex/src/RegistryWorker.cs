@@ -196,12 +196,12 @@ namespace PelviNex
         /// </summary>
         public static void WriteRegistryKey(string registryLocation, string value, string data)
         {
-            RegistryKey regKeyElneRelLicense = Registry.LocalMachine.CreateSubKey(registryLocation);
+            RegistryKey regKey = Registry.LocalMachine.CreateSubKey(registryLocation);
 
-            if (regKeyElneRelLicense != null)
+            if (regKey != null)
             {
-                regKeyElneRelLicense.SetValue(value, data);
-                regKeyElneRelLicense.Close();
+                regKey.SetValue(value, data);
+                regKey.Close();
             }
         }
 
