@@ -267,7 +267,10 @@ namespace ZalsaRio
 					imageAttr = new ImageAttributes();
 					imageAttrImage = image;
 					if (background_transparent)
-						imageAttr.SetColorKey(BackgroundImageColor(image), BackgroundImageColor(image));
+					{
+						Color key = BackgroundImageColor(image);
+						imageAttr.SetColorKey(key, key);
+					}
 				}
 				g.DrawImage(image, r, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttr);
 
